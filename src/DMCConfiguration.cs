@@ -246,7 +246,7 @@ namespace Sage.Windows.Forms.DataMaintenanceControl
             _dataConnectionType = dataConnectionType;
 
             WorkingSet ws = new WorkingSet();
-            ISession session = ws.GetValue(Constants.Session, WorkingSetScope.Process) as ISession;
+            ISession session = ws.GetValue(Sage.AOF.Constants.Session, WorkingSetScope.Process) as ISession;
             _es = EntityServiceFactory.Create(session);
 
             PopulateDMCConfigurationInformation(_es, name);

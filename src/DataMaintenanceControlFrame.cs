@@ -18,7 +18,6 @@ using Sage.Windows.Forms.EntityActions;
 using System.Collections.Generic;
 using Sage.Windows.Forms.ExceptionHandling;
 using Sage.Windows.Forms.UIUtilities.UIErrorReporting.Exceptions;
-using Sage.LS1.QueryBuilder.FilterReferenceDataSet;
 using Sage.TaskExecutor;
 using Sage.Windows.Forms.FilterAndSearchControls;
 using Sage.LS1.MetaDataInterfaces;
@@ -375,7 +374,7 @@ namespace Sage.Windows.Forms.DataMaintenanceControl
 
                     foreach (ActionDisplayProperty adp in raw.ActionDisplayProperties)
                     {
-                        if (adp.DisplayMethodType == DisplayMethodType.Toolbar)
+                        if (adp.DisplayMethodType == DisplayMethodType.ActionToolbar)
                         {
                             _tseActions.UpdateUI(bIsAvailable, raw);
                         }
@@ -925,7 +924,7 @@ namespace Sage.Windows.Forms.DataMaintenanceControl
                 if (currentJump != null)
                 {
                     InitializeDMC(currentJump.DestinationDMCName);
-                    ObservableCollection<DMCJumpCriteriaColumn> jumpCollection;
+                    Collection<DMCJumpCriteriaColumn> jumpCollection;
                     jumpCollection = currentJump.CriteriaColumnsCollection;
                     foreach (DMCJumpCriteriaColumn criteriaFilter in jumpCollection)
                     {
