@@ -186,11 +186,18 @@ namespace Sage.Windows.Forms.AOF
             DataGridViewRow row = inner.Rows[rowIndex - 1];
             int column = inner.CurrentCell != null && inner.Columns[inner.CurrentCell.ColumnIndex].Visible
                 ? inner.CurrentCell.ColumnIndex : FirstVisibleColumn(inner);
-            if (column >= 0)
+            if (column >= 0 && inner.CurrentCell != row.Cells[column])
             {
                 grid.SetCurrentCell(row.Cells[column]);
             }
-            inner.ClearSelection();
+            // The other rows are dropped before the row is selected, so the selection never passes through empty.
+            foreach (DataGridViewRow other in inner.SelectedRows)
+            {
+                if (other != row)
+                {
+                    other.Selected = false;
+                }
+            }
             row.Selected = true;
         }
 

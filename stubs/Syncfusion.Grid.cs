@@ -1030,7 +1030,20 @@ namespace Syncfusion.Windows.Forms.Grid
 
         private void OnInnerCurrentCellChanged(object sender, EventArgs e)
         {
-            if (CurrentCellMoved != null)
+            // The inner grid changes the current cell before it selects the new row: the move is told once both are done.
+            if (IsHandleCreated)
+            {
+                BeginInvoke((MethodInvoker)RaiseCurrentCellMoved);
+            }
+            else
+            {
+                RaiseCurrentCellMoved();
+            }
+        }
+
+        private void RaiseCurrentCellMoved()
+        {
+            if (CurrentCellMoved != null && !IsDisposed)
             {
                 CurrentCellMoved(this, new GridCurrentCellMovedEventArgs());
             }

@@ -142,8 +142,10 @@ namespace Tests
         public readonly DataMaintenanceControlFrame Frame = new DataMaintenanceControlFrame();
         public readonly TextBox Next = new TextBox();
         public RowSelectionModes SelectionMode = RowSelectionModes.SelectManyRows;
-        public readonly List<string> Registered = new List<string>();
-        public readonly List<string> Unregistered = new List<string>();
+        public readonly List<EntityAction> Registered = new List<EntityAction>();
+        public readonly List<EntityAction> Unregistered = new List<EntityAction>();
+        public TaskSession Session;
+        public Syncfusion.Windows.Forms.Tools.SuperToolTip ToolTips;
 
         public Host(string dmcName = "Customers", bool answerTab = true)
         {
@@ -153,22 +155,31 @@ namespace Tests
             Form.Controls.Add(Frame);
             Form.Controls.Add(Next);
             Frame.DataMaintenanceName = dmcName;
+            Frame.StringFormatter = new Formatter();
             Frame.RequiredInformationToInitializeDMC += (s, e) =>
             {
-                e.TaskSession = new TaskSession();
+                e.TaskSession = Session = new TaskSession();
                 e.MetaDataLoaderInstance = new Fields();
                 e.StringFormatter = new Formatter();
             };
             Frame.RequestInformationForAgents += (s, e) => e.RowSelectionMode = SelectionMode;
-            Frame.RegisterAdditionalActionEvents += (s, e) => Registered.Add(e.CurrentEntityAction.ActionDisplayProperties[0].ActionName);
-            Frame.UnRegisterAdditionalActionEvents += (s, e) => Unregistered.Add(e.CurrentEntityAction.ActionDisplayProperties[0].ActionName);
+            Frame.RegisterAdditionalActionEvents += (s, e) => Registered.Add(e.CurrentEntityAction);
+            Frame.UnRegisterAdditionalActionEvents += (s, e) => Unregistered.Add(e.CurrentEntityAction);
+            Frame.SetCustomToolStripItems += (s, e) =>
+            {
+                ToolTips = e.SuperToolTipInfo;
+                e.CustomToolStripItems.Add(new ToolStripButton("Host item"));
+            };
+            Frame.SetCustomContextMenus += (s, e) => e.CustomContextMenuOptions.Add(new CustomContextMenuOption(new MenuItem("Host menu"), GridSelectionState.CellSelection));
             if (answerTab)
             {
                 Frame.NextControlInTabOrder += (s, e) => { e.ParentControl = Form; e.CurrentControl = Frame; e.Handled = true; };
             }
+            bool opened = false;
+            Form.Load += (s, e) => opened = Frame.InitializeDMC();
             Form.Show();
-            Assert.True(Frame.InitializeDMC());
             Pump();
+            Assert.True(opened);
         }
 
         public static void Pump()
@@ -181,7 +192,7 @@ namespace Tests
 
         public T Find<T>(string name) where T : Control
         {
-            return (T)Form.Controls.Find(name, true).Single(c => c.Visible || !c.Visible);
+            return (T)Form.Controls.Find(name, true).Single();
         }
 
         public GridDataBoundGrid Grid { get { return Find<GridDataBoundGrid>("gridBrowser"); } }
@@ -198,20 +209,42 @@ namespace Tests
             return Enumerable.Range(1, grid.Model.RowCount).Select(r => grid[r, col].CellValue).ToList();
         }
 
+        /// <summary>The toolbar item of that text, in a drop-down too.</summary>
         public ToolStripItem Button(string text)
         {
-            return Toolbar.Items.Cast<ToolStripItem>().Single(i => i.Text == text);
+            return Toolbar.Items.Cast<ToolStripItem>().SelectMany(i => i is ToolStripDropDownItem ? ((ToolStripDropDownItem)i).DropDownItems.Cast<ToolStripItem>() : new[] { i }).Single(i => i.Text == text);
         }
 
-        public void Select(params int[] rows)
+        public TestAction Action(string name)
         {
-            GridUtility.UnselectAllRows(Grid);
-            foreach (int row in rows)
-            {
-                Grid.InnerGrid.CurrentCell = Grid.InnerGrid.Rows[row - 1].Cells.Cast<DataGridViewCell>().First(c => c.Visible);
-                Grid.InnerGrid.Rows[row - 1].Selected = true;
-            }
+            return (TestAction)Registered.Last(a => a.ActionDisplayProperties[0].ActionName == name).Action;
+        }
+
+        public void Select(int row)
+        {
+            GridUtility.SelectSingleRow(Grid, row);
             Pump();
+        }
+
+        private static readonly System.Reflection.MethodInfo DialogKey = typeof(Control).GetMethod("ProcessDialogKey", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+
+        /// <summary>Presses a key in the grid: the key reaches the grid as WinForms hands it a dialog key.</summary>
+        public void Key(Keys key)
+        {
+            Grid.InnerGrid.Focus();
+            DialogKey.Invoke(Grid.InnerGrid, new object[] { key });
+            Pump();
+        }
+
+        public ContextMenu Menu(GridSelectionState state, string column)
+        {
+            GridFacilitiesAgent agent = (GridFacilitiesAgent)Session.GetValue(string.Format(Sage.Windows.Forms.AOF.Constants.GridConfiguration, "gridBrowser"));
+            return agent.BuildMenu(state, column);
+        }
+
+        public static string[] Texts(Menu menu)
+        {
+            return menu.MenuItems.Cast<MenuItem>().Where(i => i.Text != "-").Select(i => i.Text).ToArray();
         }
 
         public void Dispose()
@@ -294,7 +327,7 @@ namespace Tests
         {
             ActionEventArgs e = new ActionEventArgs();
             InformationRequiredtoCheckActionAvailability?.Invoke(this, e);
-            return true;
+            return e.SelectedRows != null && e.SelectedRows.Count > 0;
         }
 
         protected override void OnPerform()
