@@ -90,6 +90,7 @@ namespace Example
         private readonly Button _previous = new Button();
         private readonly Button _next = new Button();
         private readonly Button _save = new Button();
+        private readonly Button _close = new Button();
         private DataRow _row;
 
         public RecordViewerForm(RecordViewerAction action, DataRow row)
@@ -99,6 +100,7 @@ namespace Example
             ClientSize = new Size(420, 260);
             StartPosition = FormStartPosition.CenterParent;
             _fields.SetBounds(12, 12, 396, 150);
+            _fields.UseMnemonic = false;
             _phone.SetBounds(12, 170, 200, 22);
             _phone.Name = "txtPhone";
             _save.SetBounds(220, 169, 80, 24);
@@ -107,12 +109,16 @@ namespace Example
             _previous.Text = "< Previous";
             _next.SetBounds(108, 220, 90, 26);
             _next.Text = "Next >";
-            _position.SetBounds(210, 225, 200, 20);
+            _position.SetBounds(210, 225, 110, 20);
+            _close.SetBounds(328, 220, 80, 26);
+            _close.Text = "Close";
+            _close.DialogResult = DialogResult.Cancel;
+            CancelButton = _close;
             _previous.Click += (s, e) => Show(_action.Move(_row, NavigationDirection.Previous));
             _next.Click += (s, e) => Show(_action.Move(_row, NavigationDirection.Next));
             _save.Click += (s, e) => Save();
             _phone.Enabled = _save.Enabled = row.Table.Columns.Contains("Phone");
-            Controls.AddRange(new Control[] { _fields, _phone, _save, _previous, _next, _position });
+            Controls.AddRange(new Control[] { _fields, _phone, _save, _previous, _next, _position, _close });
             Show(row);
         }
 
