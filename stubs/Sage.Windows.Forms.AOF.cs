@@ -804,11 +804,7 @@ namespace Sage.Windows.Forms.AOF
         {
         }
 
-        public string GetColumnName(Control control) { return Of(control, false).ColumnName; }
-
         public void SetColumnName(Control control, string value) { Of(control, true).ColumnName = value; }
-
-        public string GetMappingName(Control control) { return Of(control, false).MappingName; }
 
         public void SetMappingName(Control control, string value) { Of(control, true).MappingName = value; }
 
@@ -816,8 +812,6 @@ namespace Sage.Windows.Forms.AOF
         public string GetSourceTableName(Control control) { return Of(control, false).SourceTableName; }
 
         public void SetSourceTableName(Control control, string value) { Of(control, true).SourceTableName = value; }
-
-        public string GetTableName(Control control) { return Of(control, false).TableName; }
 
         public void SetTableName(Control control, string value) { Of(control, true).TableName = value; }
 
@@ -851,10 +845,6 @@ namespace Sage.Windows.Forms.CompositeControls
         private string _controlColumnsName;
         private string _requiredColumnsName;
         private RowSelectionModes _mode = RowSelectionModes.SelectManyRows;
-
-        public SelectionGridComponent()
-        {
-        }
 
         public SelectionGridComponent(IContainer container)
         {

@@ -234,8 +234,6 @@ namespace Syncfusion.Windows.Forms.Grid
 
         public bool IsRows { get { return _kind == Kind.Rows; } }
 
-        public bool IsTable { get { return _kind == Kind.Table; } }
-
         public int Top { get; private set; }
 
         public int Bottom { get; private set; }

@@ -264,10 +264,6 @@ namespace Syncfusion.Windows.Forms.Tools
         private bool _initializing;
         private bool _laying;
 
-        public FlowLayout()
-        {
-        }
-
         public FlowLayout(IContainer container)
         {
             if (container != null)
