@@ -143,7 +143,7 @@ namespace Sage.Windows.Forms.DataMaintenanceControl
             foreach (ToolStripItem btn in this.tseCommands.Items)
             {
                 ToolStripDropDownButton traversedButton = btn as ToolStripDropDownButton;
-                if (traversedButton != null && traversedButton.Text == adp.ParentGroup)
+                if (traversedButton != null && traversedButton.Name == adp.ParentGroup)
                 {
                     parentButton = traversedButton;
                     break;

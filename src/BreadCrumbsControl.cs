@@ -62,11 +62,12 @@ namespace Sage.Windows.Forms.DataMaintenanceControl
           _navLinks.Add(key, breadCrumbControl);
           pt.X += breadCrumbControl.Width;
           // Only newly created crumbs become current, so a call that adds no new keys keeps the
-          // previous current crumb.
+          // previous current crumb, or none when there is none or RemoveLinksFrom deleted it.
           _currentControl = breadCrumbControl;
         }
       }
-      UpdateUI(_currentControl.Name);
+      if (_currentControl != null)
+        UpdateUI(_currentControl.Name);
     }
 
     /// <summary>
@@ -132,9 +133,16 @@ namespace Sage.Windows.Forms.DataMaintenanceControl
       // InvalidOperationException.
       foreach (string s in delCrumbs)
       {
+        if (ReferenceEquals(_navLinks[s], _currentControl))
+          _currentControl = null;
         this.Controls.Remove(_navLinks[s]);
+        _navLinks[s].BreadCrumbInvoked -= OnBreadCrumbInvoked;
+        _navLinks[s].Dispose();
         _navLinks.Remove(s);
       }
+      // A Dictionary reuses freed slots for later keys, which would then enumerate before the
+      // crumbs kept; a copy has no freed slots, so later crumbs enumerate after them.
+      _navLinks = new Dictionary<string, SingleBreadCrumbControl>(_navLinks);
 
       if (_navLinks.Count < 1)
       {

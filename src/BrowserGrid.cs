@@ -553,6 +553,8 @@ namespace Sage.Windows.Forms.DataMaintenanceControl
             if (this._taskSession != null)
             {
             this._taskSession.MessageBoard(WorkingSetScope.MessageMediator).SendMessage(new MessageTypeDescriptor(Sage.AOF.Constants.RaiseSaveforSettingsCoordinator).Xml, null);
+            // Dispose() runs this before base.Dispose() runs it again; the settings are saved once.
+            this._taskSession = null;
             }
 
             this.gridBrowser.KeyDown -= new KeyEventHandler(this.gridBrowser_KeyDown);

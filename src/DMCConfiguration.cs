@@ -194,7 +194,7 @@ namespace Sage.Windows.Forms.DataMaintenanceControl
         /// <returns>Collection of ColumnDisplayConfiguration.</returns>
         public Collection<ColumnDisplayConfiguration> GetDynamicColumnDisplayConfigurationCollection(DataTable table)
         {
-            Collection<ColumnDisplayConfiguration> columnCollection = _lstColumnConfig;
+            Collection<ColumnDisplayConfiguration> columnCollection = new Collection<ColumnDisplayConfiguration>(_lstColumnConfig.ToList());
 
             if (table != null)
             {

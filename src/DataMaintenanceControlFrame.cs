@@ -170,11 +170,11 @@ namespace Sage.Windows.Forms.DataMaintenanceControl
             if (_dmcConfig != null)
             {
                 _dmcConfig.QueryBuilder.TaskSessionReference = _taskSession;
+                _dmcConfig.QueryBuilder.ExecuteQuery();
+                // Execute Query sets the view on the Entity Browser.
+                _browserGrid.GridControl.DataSource = _EntityView;
+                _browserGrid.RefreshGrid();
             }
-            _dmcConfig.QueryBuilder.ExecuteQuery();
-            // Execute Query sets the view on the Entity Browser.
-            _browserGrid.GridControl.DataSource = _EntityView;
-            _browserGrid.RefreshGrid();
         }
         #endregion
 
@@ -1058,6 +1058,10 @@ namespace Sage.Windows.Forms.DataMaintenanceControl
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing && _dmcConfig != null)
+            {
+                _dmcConfig.Dispose();
             }
             base.Dispose(disposing);
         }

@@ -163,6 +163,8 @@ namespace Sage.Windows.Forms.DataMaintenanceControl
                 // its Keys throws InvalidOperationException.
                 this._navLinks.Remove(key);
             }
+            // A copy has no freed slots for later keys to reuse, so they enumerate after the kept ones.
+            this._navLinks = new Dictionary<string, NavigationObject>(this._navLinks);
 
             if (this._navLinks.Count < 1)
             {

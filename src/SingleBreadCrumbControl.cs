@@ -35,7 +35,7 @@ namespace Sage.Windows.Forms.DataMaintenanceControl
             get { return pathIndicator.Visible; }
             set
             {
-               pathIndicator.Image = null;
+               pathIndicator.Visible = value;
             }
         }
 

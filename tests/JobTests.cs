@@ -1,4 +1,5 @@
 // One test a job, through the browser as a host joins it, and the rules under the jobs.
+using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -101,6 +102,18 @@ namespace Tests
                 GridUtility.UnselectAllRows(h.Grid);
                 Host.Pump();
                 Assert.False(view.Enabled);
+
+                // Icon-only actions of one group share one drop-down.
+                DataSet core = new DataSet();
+                string file = Path.Combine(h.Store, "CoreConnection.xml");
+                core.ReadXml(file, XmlReadMode.ReadSchema);
+                DataTable display = core.Tables["ActionDisplayProperty"];
+                display.Rows.Find(3L)["ShowText"] = false;
+                display.Rows.Find(5L).ItemArray = new object[] { 5L, 3L, "ActionToolbar", 3, "Regional", "Regional", "Go to", null, null, null, false, false, false, false, null };
+                core.WriteXml(file, XmlWriteMode.WriteSchema);
+                h.Frame.InitializeDMC();
+                Host.Pump();
+                Assert.Equal(2, h.Toolbar.Items.OfType<ToolStripDropDownButton>().Single().DropDownItems.Count);
             }
         }
 
@@ -277,6 +290,24 @@ namespace Tests
                 nav.ForwardButton.PerformClick();
                 Host.Pump();
                 Assert.Equal(new object[] { 102L }, h.Column("OrderId"));
+
+                // Revisits trim the trail from the revisited key on, whatever was removed before.
+                Control uNavigation = h.Find<Control>("uNavigation");
+                foreach (string key in new[] { "X", "Orders", "Y", "Orders" })
+                {
+                    uNavigation.GetType().GetMethod("AddNavigationObject").Invoke(uNavigation, new object[] { key, new NavigationObject { DisplayText = key } });
+                }
+                Assert.Equal(new[] { "Customer list", "Orders" }, h.Form.Controls.Find("lnk", true).Select(c => c.Text));
+                Assert.Equal(new[] { false, true }, h.Form.Controls.Find("pathIndicator", true).Select(c => c.Visible));
+                using (BreadCrumbsControl crumbs = new BreadCrumbsControl())
+                {
+                    NavigationObject a = new NavigationObject { DisplayText = "A" };
+                    crumbs.CreateBreadCrumbs(new Dictionary<string, NavigationObject>());
+                    crumbs.CreateBreadCrumbs(new Dictionary<string, NavigationObject> { { "A", a }, { "B", new NavigationObject { DisplayText = "B" } } });
+                    crumbs.RemoveLinksFrom("B");
+                    crumbs.CreateBreadCrumbs(new Dictionary<string, NavigationObject> { { "A", a } });
+                    Assert.Single(crumbs.Controls);
+                }
             }
         }
 

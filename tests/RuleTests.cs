@@ -43,6 +43,11 @@ namespace Tests
             Assert.IsType<Unavailable>(cols[5].AvailabilityComponent);
             Assert.Null(cols[3].CalculationComponent);
             Assert.Equal("Orders", c.DrillDownCollection.First().DestinationDMCName);
+            DataTable withDynamicColumn = new DataTable();
+            withDynamicColumn.Columns.Add("Extra").ExtendedProperties["ColumnDisplayConfiguration"] = new ColumnDisplayConfiguration();
+            c.GetDynamicColumnDisplayConfigurationCollection(withDynamicColumn);
+            Assert.Equal(7, c.GetDynamicColumnDisplayConfigurationCollection(withDynamicColumn).Count);
+            Assert.Equal(6, c.ColumnDisplayConfigurationCollection.Count);
         }
 
         [Fact]
