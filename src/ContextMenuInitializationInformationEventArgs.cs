@@ -5,7 +5,7 @@ using Sage.Windows.Forms.EntityActions;
 namespace Sage.Windows.Forms.DataMaintenanceControl
 {
     /// <summary>
-    /// The initialization information data for the <see cref="DataMaintenanceControl.ContextMenuSetCustomStripItems"/> event.
+    /// The initialization information data for the <see cref="DataMaintenanceControlFrame.SetCustomContextMenus"/> event.
     /// </summary>
     public class ContextMenuInitializationInformationEventArgs : EventArgs
     {

@@ -6,7 +6,7 @@ using Sage.Formatting;
 namespace Sage.Windows.Forms.DataMaintenanceControl
 {
     /// <summary>
-    /// The parameter data for the <see cref="DataMaintenanceControl.DMCInitializing"/> event.
+    /// The parameter data for the <see cref="DataMaintenanceControlFrame.RequiredInformationToInitializeDMC"/> event.
     /// </summary>
     public class DMCInitializationEventArgs : EventArgs
     {

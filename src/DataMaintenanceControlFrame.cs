@@ -822,11 +822,11 @@ namespace Sage.Windows.Forms.DataMaintenanceControl
         {
             DMCJump currentJump = null;
             Collection<DMCJump> jumpCollection = _dmcConfig.DrillDownCollection;
-            foreach (DMCJump cdc in jumpCollection)
+            foreach (DMCJump jump in jumpCollection)
             {
-                if (cdc.EAREntityActionId == _currentEar_ea_id)
+                if (jump.EAREntityActionId == _currentEar_ea_id)
                 {
-                    currentJump = cdc;
+                    currentJump = jump;
                 }
             }
 
@@ -924,9 +924,7 @@ namespace Sage.Windows.Forms.DataMaintenanceControl
                 if (currentJump != null)
                 {
                     InitializeDMC(currentJump.DestinationDMCName);
-                    Collection<DMCJumpCriteriaColumn> jumpCollection;
-                    jumpCollection = currentJump.CriteriaColumnsCollection;
-                    foreach (DMCJumpCriteriaColumn criteriaFilter in jumpCollection)
+                    foreach (DMCJumpCriteriaColumn criteriaFilter in currentJump.CriteriaColumnsCollection)
                     {
                         if (!String.IsNullOrEmpty(criteriaFilter.CriteriaValue))
                         {

@@ -69,7 +69,7 @@ namespace Sage.Windows.Forms.DataMaintenanceControl
                                 if (newJump.DMCJumpId == (long)criteria["DMCJumpId"])
                                 {
                                     DMCJumpCriteriaColumn newCrit = new DMCJumpCriteriaColumn();
-                                    newCrit.DMCJumpId = (long)criteria["DMcJumpId"];
+                                    newCrit.DMCJumpId = (long)criteria["DMCJumpId"];
                                     newCrit.DMCJumpName = (string)criteria["Name"];
                                     newCrit.SourceCriteriaColumn = (string)criteria["SourceCriteriaColumn"];
                                     newCrit.DestinationCriteriaColumn = (string)criteria["DestinationFilterableColumnName"];
